@@ -10,7 +10,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
 using net.priririx.ads;
-using net.priririx.chumpyjump.iap;
 
 using Analytics = UnityEngine.Analytics.Analytics;
 
@@ -348,6 +347,7 @@ namespace net.priririx.chumpyjump.GUI
 
         public void ClickRestorePurchases()
         {
+            InAppManager.Instance.RestorePurchases();
         }
 
         public void ClickShareButton()

@@ -1,7 +1,5 @@
 using System;
 using net.priririx.Lang;
-using net.priririx.UI.Effects;
-using net.priririx.UI.fonts;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

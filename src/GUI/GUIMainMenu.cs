@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using net.priririx.ads;
-using net.priririx.UI.fonts;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,5 +1,3 @@
-using net.priririx.UI.Effects;
-using net.priririx.UI.fonts;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

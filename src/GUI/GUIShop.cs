@@ -1,10 +1,8 @@
 using net.priririx.Lang;
-using net.priririx.UI.fonts;
 using UnityEngine;
 using UnityEngine.UI;
 
 using System.Collections.Generic;
-using net.priririx.UI.Effects;
 
 namespace net.priririx.chumpyjump.GUI
 {

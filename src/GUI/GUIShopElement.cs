@@ -1,6 +1,4 @@
 using net.priririx.Lang;
-using net.priririx.UI.Effects;
-using net.priririx.UI.fonts;
 using UnityEngine;
 using UnityEngine.UI;
 
