@@ -208,9 +208,9 @@ public class JobTests : GameTest
     [Fact]
     public void LoginScreenSpinsPlaysGufgufAndSignsIntoTheMenu()
     {
-        Host.Run(1f);
+        Host.Run(4f);
         Assert.Contains("Sound: Gufguf clip", Out.ToString());
-        Assert.InRange(Part<RectTransform>("Canvas/guiLogin/rectPersBack").localEulerAngles.z, 1f, 89f);
+        Assert.InRange(Part<RectTransform>("Canvas/guiLogin/rectPersBack").localEulerAngles.z, 91f, 179f);
         Tap("ClickToLoginVk");
         Assert.Equal(GameProcess.Menu, Game.Process);
         Assert.DoesNotContain("guiLogin", Screen);
