@@ -396,7 +396,7 @@ namespace UnityEngine
                 {
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsNotSerialized && !field.IsInitOnly)
+                        if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsDefined(typeof(NonSerializedAttribute)) && !field.IsInitOnly)
                         {
                             object value = field.GetValue(pair.Key);
                             field.SetValue(pair.Value, value is Object o && map.ContainsKey(o) ? map[o] : value);
