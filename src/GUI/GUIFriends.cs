@@ -24,17 +24,18 @@ namespace net.priririx.chumpyjump.GUI
             }
             rows.Clear();
 
-            AddRows(VkController.Instance.FriendsInGame, true);
-            AddRows(VkController.Instance.FriendsNotInGame, false);
+            GUIPopupWindow popupWindow = FindObjectOfType<GUIController>().PopupWindow;
+            AddRows(VkController.Instance.FriendsInGame, true, popupWindow);
+            AddRows(VkController.Instance.FriendsNotInGame, false, popupWindow);
         }
 
-        private void AddRows(List<VkProfile> friends, bool isInGame)
+        private void AddRows(List<VkProfile> friends, bool isInGame, GUIPopupWindow popupWindow)
         {
             foreach (VkProfile friend in friends)
             {
                 GUIVkUserValue row = Instantiate(friendTemplate);
                 row.transform.SetParent(content.transform, false);
-                row.SetGUIPopupWindowInstance(FindObjectOfType<GUIController>().PopupWindow);
+                row.SetGUIPopupWindowInstance(popupWindow);
                 row.SetFriendValues(friend, isInGame, VkController.Instance);
                 rows.Add(row);
             }
