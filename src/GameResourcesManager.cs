@@ -28,8 +28,6 @@ namespace net.priririx.chumpyjump
 
         [SerializeField]
         private PlayerTemplate[] playerTemplates;
-        [SerializeField]
-        private int currentPlayerTemplateId;
 
         private GameProcess process = GameProcess.VkLoginScreen;
         private GameProcess prevProcess = GameProcess.VkLoginScreen;
@@ -106,15 +104,11 @@ namespace net.priririx.chumpyjump
             get { return playerTemplates; }
         }
 
-        public int CurrentPlayerTemplateId
-        {
-            get { return currentPlayerTemplateId; }
-            set { currentPlayerTemplateId = value; }
-        }
+        public int CurrentPlayerTemplateId { get; set; }
 
         public PlayerTemplate CurrentPlayerTemplate
         {
-            get { return playerTemplates[currentPlayerTemplateId]; }
+            get { return playerTemplates[CurrentPlayerTemplateId]; }
         }
 
         private void Awake()
