@@ -374,12 +374,13 @@ namespace net.priririx.chumpyjump.GUI
             yield return new WaitForEndOfFrame();
 
             // The texture matches the screen size in RGB24, so it holds no alpha. A new texture is
-            // created on every share.
+            // created on every share and destroyed once encoded.
             Texture2D screenTexture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, true);
             screenTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
             screenTexture.Apply();
 
             byte[] dataToSave = screenTexture.EncodeToPNG();
+            Destroy(screenTexture);
             // The timestamp in the file name gives each share its own file. Two shares within the
             // same second write to the same path.
             string destination = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
@@ -407,7 +408,7 @@ namespace net.priririx.chumpyjump.GUI
             AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + destination);
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), shareText);
-            intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+            intentObject.Call<AndroidJavaObject>("setType", "image/png");
             AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
             currentActivity.Call("startActivity", intentObject);

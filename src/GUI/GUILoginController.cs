@@ -19,13 +19,15 @@ namespace net.priririx.chumpyjump.GUI
         [SerializeField]
         private RectTransform rectPersBack;
 
+        private Tween spin;
+
         private void OnEnable()
         {
             VkController.Instance.OnLoginGame += LoggedInHandler;
 
             // Rotates 90 degrees every 3 seconds, and the incremental loop keeps adding to the
-            // angle, forever.
-            rectPersBack.DOLocalRotate(new Vector3(0, 0, 90), 3f).SetLoops(-1, LoopType.Incremental);
+            // angle until the screen is disabled.
+            spin = rectPersBack.DOLocalRotate(new Vector3(0, 0, 90), 3f).SetLoops(-1, LoopType.Incremental);
 
             StartCoroutine(PlayGufgufClip());
         }
@@ -33,6 +35,7 @@ namespace net.priririx.chumpyjump.GUI
         private void OnDisable()
         {
             VkController.Instance.OnLoginGame -= LoggedInHandler;
+            spin.Kill();
         }
 
         private void LoggedInHandler(bool data)
