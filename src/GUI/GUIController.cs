@@ -399,7 +399,7 @@ namespace net.priririx.chumpyjump.GUI
                 shareText = LanguageManager.Instance.Format("GameOverScreen", "ShareMessage", GameResourcesManager.Instance.Score.ToString());
             }
 
-            shareText = $"{shareText} https://play.google.com/store/apps/details?id=net.priririx.chumpyjump";
+            shareText = $"{shareText} https://play.google.com/store/apps/details?id={GameServiceIds.GooglePackageName}";
 
             AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
             AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
